@@ -137,15 +137,15 @@ public class PlayerController : MonoBehaviour
       // Three probes at the left edge, centre and right edge, each starting just under the bottom
       // of a body about one unit tall.
       _groundCheckCollection.Add(
-        Physics2D.Raycast(new Vector2(transform.position.x + (float) -0.45, transform.position.y -( (float) 0.501)), -Vector2.up, (float) -0.01)
+        Physics2D.Raycast(new Vector2(transform.position.x + (float) -0.45, transform.position.y -( (float) 0.501)), -Vector2.up, (float) 0.01)
       );
 
       _groundCheckCollection.Add(
-        Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y -( (float) 0.501)), -Vector2.up, (float) -0.01)
+        Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y -( (float) 0.501)), -Vector2.up, (float) 0.01)
       );
 
       _groundCheckCollection.Add(
-        Physics2D.Raycast(new Vector2(transform.position.x + (float) 0.45, transform.position.y -( (float) 0.501)), -Vector2.up, (float) -0.01)                  
+        Physics2D.Raycast(new Vector2(transform.position.x + (float) 0.45, transform.position.y -( (float) 0.501)), -Vector2.up, (float) 0.01)                  
       );
 
       // Check if we can jump again

@@ -40,13 +40,17 @@ public class TerrainScript : MonoBehaviour
         //   set forth by the
         // https://codereview.stackexchange.com/questions/101098/random-2d-terrain-generator-c    
         
-        BedrockObject.GetComponent<BedrockScript>().Length = Length;
-        // The values are set on the prefab before Instantiate so the new copy's Start reads them.
-        BedrockObject.GetComponent<BedrockScript>().BedrockLevel = BedrockLevel;
-        // Bedrock is always 10 units thick.
-        BedrockObject.GetComponent<BedrockScript>().Width = 10;
+        // In edit mode only the terrain itself is built; bedrock, boulders and grass are copied
+        // from their prefabs in play alone.
+        if (Application.isPlaying){
+          BedrockObject.GetComponent<BedrockScript>().Length = Length;
+          // The values are set on the prefab before Instantiate so the new copy's Start reads them.
+          BedrockObject.GetComponent<BedrockScript>().BedrockLevel = BedrockLevel;
+          // Bedrock is always 10 units thick.
+          BedrockObject.GetComponent<BedrockScript>().Width = 10;
 
-        Instantiate(BedrockObject);
+          Instantiate(BedrockObject);
+        }
         
         _polygonCollider = GetComponent<PolygonCollider2D>();
 
@@ -54,9 +58,12 @@ public class TerrainScript : MonoBehaviour
         
         GetComponent<MeshFilter>().mesh = CreateMeshFromPolygonCollider2D(_polygonCollider); 
       
-        AddBoulders(_polygonCollider.GetPath(0).Select(p => new Vector2(p.x, p.y)).ToList());
+        if (Application.isPlaying){
+          AddBoulders(_polygonCollider.GetPath(0).Select(p => new Vector2(p.x, p.y)).ToList());
 
-        AddGrass(_polygonCollider.GetPath(0).Select(p => new Vector2(p.x, p.y)).ToList());
+          // The two closing corners are left out, so grass only follows the surface.
+          AddGrass(_polygonCollider.GetPath(0).Select(p => new Vector2(p.x, p.y)).Take(Length).ToList());
+        }
     }
 
     private void GeneratePolygonCollider2D(PolygonCollider2D polygon, int length){

@@ -70,6 +70,11 @@ public class CraftTests
     Run(10);
     var before = craft.velocity.y;
     Assert.Equal(before - 2 * 9.81f * 0.02f, Tap(KeyCode.UpArrow), 3);
+    // The probes reach 0.01 down, so a craft just above the dirt may jump again.
+    craft.transform.position = new Vector3(craft.transform.position.x, 3.505f, 0);
+    craft.velocity = new Vector2(3, 0);
+    Run(1);
+    Assert.True(Tap(KeyCode.UpArrow) > 3);
     Run(200);
     Assert.True(Tap(KeyCode.UpArrow) > 3);
   }

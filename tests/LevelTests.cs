@@ -36,7 +36,7 @@ public class LevelTests
     Assert.All(boulders, b => Assert.InRange(b.transform.position.y, -5, path.Where(p => p.x == b.transform.position.x).Max(p => p.y)));
 
     var grass = Scene.objects.Where(o => o.name == "Grass(Clone)").ToList();
-    Assert.Equal(2 * 61, grass.Count);
+    Assert.Equal(2 * 59, grass.Count);
     Assert.All(grass, g => Assert.StartsWith("Grass_", g.GetComponent<SpriteRenderer>().sprite.name));
   }
 

@@ -88,6 +88,12 @@ namespace UnityEngine
     }
   }
 
+  // Only the player runs here, never the editor.
+  public static class Application
+  {
+    public static bool isPlaying { get { return true; } }
+  }
+
   public static class Time
   {
     public static float deltaTime { get { return 0.02f; } }

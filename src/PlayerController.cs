@@ -137,15 +137,15 @@ public class PlayerController : MonoBehaviour
       // Three probes at the left edge, centre and right edge, each starting just under the bottom
       // of a body about one unit tall.
       _groundCheckCollection.Add(
-        Physics2D.Raycast(new Vector2(transform.position.x + (float) -0.45, transform.position.y -( (float) 0.501)), -Vector2.up, (float) 0.01)
+        Physics2D.Raycast(new Vector2(transform.position.x - 0.45f, transform.position.y - 0.501f), -Vector2.up, 0.01f)
       );
 
       _groundCheckCollection.Add(
-        Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y -( (float) 0.501)), -Vector2.up, (float) 0.01)
+        Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y - 0.501f), -Vector2.up, 0.01f)
       );
 
       _groundCheckCollection.Add(
-        Physics2D.Raycast(new Vector2(transform.position.x + (float) 0.45, transform.position.y -( (float) 0.501)), -Vector2.up, (float) 0.01)                  
+        Physics2D.Raycast(new Vector2(transform.position.x + 0.45f, transform.position.y - 0.501f), -Vector2.up, 0.01f)                  
       );
 
       // Check if we can jump again

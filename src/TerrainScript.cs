@@ -59,10 +59,10 @@ public class TerrainScript : MonoBehaviour
         GetComponent<MeshFilter>().mesh = CreateMeshFromPolygonCollider2D(_polygonCollider); 
       
         if (Application.isPlaying){
-          AddBoulders(_polygonCollider.GetPath(0).Select(p => new Vector2(p.x, p.y)).ToList());
+          AddBoulders(_polygonCollider.GetPath(0).ToList());
 
           // The two closing corners are left out, so grass only follows the surface.
-          AddGrass(_polygonCollider.GetPath(0).Select(p => new Vector2(p.x, p.y)).Take(Length).ToList());
+          AddGrass(_polygonCollider.GetPath(0).Take(Length).ToList());
         }
     }
 
@@ -89,7 +89,7 @@ public class TerrainScript : MonoBehaviour
         if (firstOperand == 0){
           firstOperand = 1;
         }
-        path.Add((Vector2) new Vector3(i, firstOperand));
+        path.Add(new Vector2(i, firstOperand));
         pre = firstOperand;
       }
 
@@ -217,7 +217,6 @@ public class TerrainScript : MonoBehaviour
           BoulderObject.transform.position = new Vector3(xPosition, yPosition, -5);
           
           var scaleCoefficient = Random.Range(0.5f, 5.0f);
-          var scaleOperator = 1;
 
           // Set the rotation
           float randomRotation = Random.Range(0.0f, 360.0f);
@@ -226,7 +225,7 @@ public class TerrainScript : MonoBehaviour
           BoulderObject.transform.Rotate(Vector3.forward, randomRotation);
           
           // Set the scale
-          BoulderObject.transform.localScale = new Vector3(scaleCoefficient, scaleCoefficient * scaleOperator, scaleCoefficient); 
+          BoulderObject.transform.localScale = new Vector3(scaleCoefficient, scaleCoefficient, scaleCoefficient); 
           
           // Instantiate the game object if not now
           Instantiate(BoulderObject);

@@ -76,21 +76,21 @@ public class TerrainScript : MonoBehaviour
       int pre = 5;
       // Length of a step is 1; point placed above x everytime
       for(int i = 0; i < length; i++){
-        int firstOperand = Random.Range(pre-3, pre+3);
+        int height = Random.Range(pre-3, pre+3);
 
         // Mirror the position if it is below 0
-        if (firstOperand < 0){
+        if (height < 0){
             // Negative heights are mirrored and zero becomes 1, so every surface point is at least
             // 1; e.g. pre 1 can give -2, which becomes 2.
-            firstOperand *= -1;
+            height *= -1;
         }
 
         // Assert the value is not 0
-        if (firstOperand == 0){
-          firstOperand = 1;
+        if (height == 0){
+          height = 1;
         }
-        path.Add(new Vector2(i, firstOperand));
-        pre = firstOperand;
+        path.Add(new Vector2(i, height));
+        pre = height;
       }
 
       // Complete the path by creating a shape that encompasses everything you
